@@ -1,0 +1,16 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Provider;
+
+namespace Analitico.Helpers
+{
+    internal static class Platform
+    {
+        internal static string GetDeviceSerial()
+        {
+            var deviceId = Settings.Secure.GetString(Application.Context.ContentResolver, Settings.Secure.AndroidId);
+            return deviceId;
+        }
+    }
+}
