@@ -1,4 +1,6 @@
+#if ANDROID
 using Microsoft.Maui.LifecycleEvents;
+#endif
 namespace Analitico;
 
 /// <summary>
@@ -6,6 +8,22 @@ namespace Analitico;
 /// </summary>
 public static class MauiProgram {
 
+	/// <summary>
+	/// Builds the app with its FASolid icon font; on Android the system bars are recoloured when
+	/// the activity is created.
+	/// </summary>
+	public static MauiApp CreateMauiApp() {
+		var builder = MauiApp.CreateBuilder();
+		builder
+			.UseMauiApp<App>()
+			.ConfigureFonts(fonts => fonts.AddFont("fa-solid-900.ttf", "FASolid"));
+#if ANDROID
+		builder.ConfigureLifecycleEvents(events => events.AddAndroid(android => android.OnCreate((activity, bundle) => SetSystemBarsColor(activity))));
+#endif
+		return builder.Build();
+	}
+
+#if ANDROID
 	/// <summary>
 	/// Both bars are only recoloured when the activity already has a window; otherwise nothing
 	/// changes.
@@ -17,4 +35,5 @@ public static class MauiProgram {
 			activity.Window.SetStatusBarColor(Android.Graphics.Color.ParseColor("#000000"));
 		}
 	}
+#endif
 }

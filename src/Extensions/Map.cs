@@ -6,7 +6,7 @@ using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Maps;
 using Analitico.Helpers;
 using System.Collections.Generic;
-using Analitico.Models.MapRoutes;
+using static Analitico.Models.MapRoutes;
 using Newtonsoft.Json;
 using Analitico.Constants;
 using System.Linq;

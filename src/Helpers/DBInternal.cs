@@ -35,7 +35,7 @@ internal static class DBInternal
         Log.WriteLog($"{nameof(InitLocalDB)}: 'Al crear \"{nameof(Users)}\", resultado \"{usersResult}\"'");
         var serialResult = await database.CreateTableAsync<Serial>();
         Log.WriteLog($"{nameof(InitLocalDB)}: 'Al crear \"{nameof(Serial)}\", resultado \"{serialResult}\"'");
-        var keysResult = await database.CreateTableAsync<Keys>();
+        var keysResult = await database.CreateTableAsync<Models.Keys>();
         Log.WriteLog($"{nameof(InitLocalDB)}: 'Al crear \"{nameof(Keys)}\", resultado \"{keysResult}\"'");
         var companiesResult = await database.CreateTableAsync<Companies>();
         Log.WriteLog($"{nameof(InitLocalDB)}: 'Al crear \"{nameof(Companies)}\", resultado \"{companiesResult}\"'");
@@ -319,7 +319,7 @@ internal static class DBInternal
         Log.WriteLog($"GetKey: 'Buscando Keys para {platform}'");
         // Only the first matching key is used, in table order. Expired keys are not filtered here,
         // so DeleteKeys must run first to drop them.
-        var lstKeys = await database.Table<Keys>().Where(key => key.Platforms == platform).ToListAsync();
+        var lstKeys = await database.Table<Models.Keys>().Where(key => key.Platforms == platform).ToListAsync();
         Log.WriteLog($"GetKey: 'Trajo {lstKeys.Count} Keys'");
         if (lstKeys.Any())
         {
@@ -336,7 +336,7 @@ internal static class DBInternal
     /// <param name="item"></param>
     /// <param name="retryHandler"></param>
     /// <returns></returns>
-    internal static async Task<bool> SetKeyAsync(Keys item, RetryHandler retryHandler = null)
+    internal static async Task<bool> SetKeyAsync(Models.Keys item, RetryHandler retryHandler = null)
     {
         retryHandler ??= new RetryHandler();
         return await retryHandler.ExecuteTask(() =>
@@ -349,7 +349,7 @@ internal static class DBInternal
     /// Nothing is removed before the insert, so several keys can exist for one platform. GetKey
     /// returns the first of them.
     /// </summary>
-    private static async Task<bool> SetKey(Keys item)
+    private static async Task<bool> SetKey(Models.Keys item)
     {
         SQLiteAsyncConnection database = App.GetLocalDB();
         Log.WriteLog($"SetKey: 'Creando key para \"{item.Platforms}\"'");
@@ -382,7 +382,7 @@ internal static class DBInternal
     {
         SQLiteAsyncConnection database = App.GetLocalDB();
         Log.WriteLog("DeleteKeys: 'Eliminando claves'");
-        var query = database.Table<Keys>();
+        var query = database.Table<Models.Keys>();
         if (platform != null)
             query = query.Where(key => key.Platforms == platform);
         if (!forcesRefresh)
@@ -394,7 +394,7 @@ internal static class DBInternal
         var lstKeys = await query.ToListAsync();
 
         int qErrores = 0;
-        foreach (Keys item in lstKeys)
+        foreach (Models.Keys item in lstKeys)
         {
             Log.WriteLog($"DeleteKeys: 'Eliminando \"{item.Platforms}\"'");
             int conf = await database.DeleteAsync(item);

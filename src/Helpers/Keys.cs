@@ -49,7 +49,7 @@ namespace Analitico.Helpers
 
                         Api apiPlt = new Api(AppConstants.api_config(GetProductDataForPlatform(platform)));
 
-                        object apiResult = await apiPlt.GetGenericAsync(conString, TdcApi.String, selectFrom);
+                        object apiResult = await apiPlt.GetGenericAsync(conString, TdcApi.String, selectFrom, null, CancellationToken.None);
 
                         if (string.IsNullOrEmpty($"{apiResult}"))
                         {

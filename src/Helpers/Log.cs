@@ -13,7 +13,7 @@ namespace Analitico.Helpers
         internal const string logExtension = "mlde";
         internal const string logDir = "LDE/";
 
-        internal static void WriteLog(string text, bool isImportant, bool useFecha = true)
+        internal static void WriteLog(string text, bool shouldWriteLocal = false, bool shouldWriteIO = true, bool useFecha = true)
         {
             try
             {

@@ -1,6 +1,5 @@
 using Android.App;
 using Android.Content;
-using Android.OS;
 using Android.Provider;
 
 namespace Analitico.Helpers
@@ -9,7 +8,7 @@ namespace Analitico.Helpers
     {
         internal static string GetDeviceSerial()
         {
-            var deviceId = Settings.Secure.GetString(Application.Context.ContentResolver, Settings.Secure.AndroidId);
+            var deviceId = Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Settings.Secure.AndroidId);
             return deviceId;
         }
     }

@@ -47,7 +47,7 @@ namespace Analitico.Views.Login
             }
             else
             {
-                App.ChangeMainPage();
+                App.ChangeMainPage(false);
             }
         }
 
@@ -86,14 +86,14 @@ namespace Analitico.Views.Login
 
             // A non-empty message from the backend counts as failure even if a user came back with
             // it.
-            if (!string.IsNullOrEmpty(_data.message))
+            if (!string.IsNullOrEmpty(_data.returnedMessage))
             {
-                await DisplayAlert("Al validar login", _data.message, "OK");
+                await DisplayAlert("Al validar login", _data.returnedMessage, "OK");
                 await Maui.SetRender(false, render, content);
                 return;
             }
 
-            if (_data.user == null)
+            if (_data.usuario == null)
             {
                 await DisplayAlert("Al validar login", "No pudimos obtener la identidad", "OK");
                 await Maui.SetRender(false, render, content);
@@ -102,9 +102,9 @@ namespace Analitico.Views.Login
 
             // The user is stored before switching pages, so the next launch finds it in
             // OnAppearing.
-            await DBInternal.SetUserAsync(_data.user);
+            await DBInternal.SetUserAsync(_data.usuario);
 
-            App.ChangeMainPage();
+            App.ChangeMainPage(false);
         }
     }
 }

@@ -41,7 +41,7 @@ public partial class MapViewPage : ContentPage {
         base.OnAppearing();
         // The company is fetched only when the page shows it; otherwise it stays null, which the
         // centring logic below treats as absent.
-        company = showEmpresa ? await Site.AppShell.GetEmpresa() : null;
+        company = showEmpresa ? await Site.AppShell.GetEmpresa(false) : null;
 
         await map.SetupMap();
 
@@ -66,7 +66,7 @@ public partial class MapViewPage : ContentPage {
         Location? currentLocation = null;
 
         if (showLocation) {
-            currentLocation = await Maps.GeoLocation();
+            currentLocation = await Maps.GeoLocation(GeolocationAccuracy.Default);
             if (currentLocation != null) {
                 map.AddPin("Mi ubicacion", currentLocation.Latitude, currentLocation.Longitude, Microsoft.Maui.Controls.Maps.PinType.SearchResult);
                 map.AddCircle(pinRadius, currentLocation.Latitude, currentLocation.Longitude, "#88FF0000", 5, "#88FFC0CB");

@@ -129,7 +129,7 @@ public partial class AppShell : Shell
                 {
                     // Stored keys and users are removed before the page switch, so the login page
                     // starts with no saved session.
-                    await DBInternal.DeleteKeysAsync();
+                    await DBInternal.DeleteKeysAsync(null, true);
 
                     // Delete all users
                     await DBInternal.DeleteUsersAsync();

@@ -66,10 +66,10 @@ public partial class Information : ContentPage {
     }
 
     private async void btnMap_Clicked(object sender, EventArgs e) {
-        await AppShell.GetCurrent().GoToAsync(nameof(Pages.VeldadexMapView), true);
+        await AppShell.GetCurrent().GoToAsync("VeldadexMapView", true);
     }
 
     private async void btnGoTo_Clicked(object sender, EventArgs e) {
-        await AppShell.GetCurrent().GoToAsync(nameof(Pages.CombinedMapView), true);
+        await AppShell.GetCurrent().GoToAsync("CombinedMapView", true);
     }
 }
