@@ -10,9 +10,10 @@ namespace Analitico.Helpers
     internal static class DBExternal
     {
         /// <summary>
-        /// One fixed connection string shared by every call in this class.
+        /// One connection string shared by every call in this class: the setting
+        /// ANALITICO_EXTERNAL_DB when it is given, else the fixed one.
         /// </summary>
-        static internal string connectionString = "Server=db.example;Username=<db-user>;Database=<db-name>;Port=5432;Password=<db-password>;SSLMode=Prefer";
+        static internal string connectionString = Environment.GetEnvironmentVariable("ANALITICO_EXTERNAL_DB") ?? "Server=db.example;Username=<db-user>;Database=<db-name>;Port=5432;Password=<db-password>;SSLMode=Prefer";
 
         internal static async Task<bool> ExecuteCommand(string command, RetryHandler retryHandler = null)
         {            
