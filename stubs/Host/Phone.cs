@@ -46,6 +46,7 @@ public sealed partial class Phone
     public Phone()
     {
         Current = this;
+        Ui.StopTimers();
         Ui.Invoke(() =>
         {
             var mauiApp = MauiProgram.CreateMauiApp();

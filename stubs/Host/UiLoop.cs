@@ -110,6 +110,19 @@ public sealed class UiLoop : SynchronizationContext, IDispatcher, IDispatcherPro
             Dispatch(timer.Fire);
     }
 
+    /// <summary>
+    /// Stops every timer, as when the app before is closed.
+    /// </summary>
+    public void StopTimers()
+    {
+        lock (timers)
+        {
+            foreach (var timer in timers)
+                timer.Stop();
+            timers.Clear();
+        }
+    }
+
     sealed class Timer : IDispatcherTimer
     {
         readonly UiLoop loop;

@@ -1,0 +1,99 @@
+using Analitico.Helpers;
+
+namespace Analitico.Tests;
+
+/// <summary>
+/// Start, login and session upkeep (jobs 1, 2 and 11), and the rules of App.Login.
+/// </summary>
+public class StartTests
+{
+    [Fact]
+    public void StartShowsLoginAndWithAStoredUserGoesStraightToTheShell()
+    {
+        var phone = TestApp.Start();
+        string screen = phone.Screen();
+        Assert.Contains("== LoginPage", screen);
+        Assert.Contains("entry Usuario:", screen);
+
+        TestApp.SignedIn();
+        Assert.Contains("== MainPage", TestApp.Start(fresh: false).Screen());
+    }
+
+    [Fact]
+    public void LoginRefocusesEmptyFieldsAlertsInvalidDataAndFirstLoginBindsTheSerial()
+    {
+        var phone = TestApp.Start();
+        Assert.Contains("entry Usuario:   [focus]", phone.Do("press Ingresar"));
+        phone.Do("type txtUser admin");
+        Assert.Contains("entry Clave:   [focus]", phone.Do("enter txtUser"));
+
+        phone.Do("type txtPassword wrong");
+        Assert.Contains("!! alert \"Al validar login\": Datos invalidos [OK]", phone.Do("press Ingresar"));
+        Assert.Contains("button: Ingresar", phone.Do("answer OK"));
+
+        phone.Do("type txtPassword Admin1!");
+        Assert.Contains("== MainPage", phone.Do("press Ingresar"));
+        string serial = Helpers.Platform.GetDeviceSerial();
+        Assert.Equal(serial, TestApp.Sql("SELECT serial FROM employees WHERE \"user\" = 'admin'"));
+        Assert.StartsWith(Environment.MachineName + ".Host.", (string)TestApp.Sql("SELECT device FROM employees WHERE \"user\" = 'admin'"));
+        Assert.Equal("admin", TestApp.OnUi(() => DBInternal.GetLoggedUserAsync()).User);
+    }
+
+    [Fact]
+    public void LoginAlertsWhenTheSerialDoesNotMatchOrTheDatabaseIsDown()
+    {
+        var phone = TestApp.Start();
+        TestApp.Sql("UPDATE employees SET serial = 'another-device' WHERE \"user\" = 'admin'");
+        phone.Do("type txtUser admin");
+        phone.Do("type txtPassword Admin1!");
+        Assert.Contains("Serial Invalido", phone.Do("press Ingresar"));
+        phone.Do("answer OK");
+
+        string connection = DBExternal.connectionString;
+        DBExternal.connectionString = "Host=127.0.0.1;Port=1;Username=none;Password=none;Database=none;Timeout=1";
+        try
+        {
+            Assert.Contains("No se pudo conectar con la api", phone.Do("press Ingresar"));
+        }
+        finally
+        {
+            DBExternal.connectionString = connection;
+        }
+        Assert.Contains("button: Ingresar", phone.Do("answer OK"));
+    }
+
+    [Fact]
+    public void LoginRefusesEmptyValuesAndAmbiguousRows()
+    {
+        TestApp.Start();
+        Assert.Equal("Debe proporcionar un usuario", TestApp.OnUi(() => App.Login("", "x")).returnedMessage);
+        Assert.Equal("Debe proporcionar una clave", TestApp.OnUi(() => App.Login("admin", null)).returnedMessage);
+
+        TestApp.Sql("INSERT INTO employees (\"user\", password, type) VALUES ('ADMIN', 'Admin1!', 1)");
+        var (user, message, _) = TestApp.OnUi(() => App.Login("admin", "Admin1!"));
+        Assert.Null(user);
+        Assert.Equal("No se pudo validar la identidad", message);
+    }
+
+    [Fact]
+    public void SessionUpkeepLogsInAgainEveryFiveMinutesAndReturnsToLoginWhenRefused()
+    {
+        var phone = TestApp.SignedIn();
+        TestApp.Sql("UPDATE employees SET checked = NULL WHERE \"user\" = 'admin'");
+        Assert.Contains("== MainPage", phone.Do("wait 5"));
+        Assert.NotEqual(DBNull.Value, TestApp.Sql("SELECT checked FROM employees WHERE \"user\" = 'admin'"));
+
+        TestApp.Sql("UPDATE employees SET serial = 'another-device' WHERE \"user\" = 'admin'");
+        Assert.Contains("== LoginPage", phone.Do("wait 5"));
+        Assert.Null(TestApp.OnUi(() => DBInternal.GetLoggedUserAsync()));
+    }
+
+    [Fact]
+    public void LogsAreWrittenUnderTheLocalApplicationDataFolder()
+    {
+        TestApp.Start();
+        var now = Constants.DateTimeConstants.currentArgentinianDateTime();
+        string file = Path.Combine(TestApp.DataHome, "LDE", now.ToString("yyyyMMdd"), $"LDE_{now:yyyyMMddHH}.mlde");
+        Assert.Contains("InitLocalDB: 'Conecto Database'", System.IO.File.ReadAllText(file));
+    }
+}
