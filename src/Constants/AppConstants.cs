@@ -34,7 +34,8 @@ namespace Analitico.Constants
 
         // API info
 
-        internal const string api_url = "https://api.analytics.example/";
+        // A setting: ANALITICO_API_URL when it is given.
+        internal static string api_url = Environment.GetEnvironmentVariable("ANALITICO_API_URL") ?? "https://api.analytics.example/";
 
         internal const string api_version = "1.0.0";
         internal const string api_endpoint = "/api";
@@ -42,6 +43,8 @@ namespace Analitico.Constants
 
         // Google API
         internal const string google_maps_api_key = "<GOOGLE_MAPS_API_KEY>";
+        // The directions service's base address, a setting: ANALITICO_MAPS_API_URL when it is given.
+        internal static string google_maps_api_url = Environment.GetEnvironmentVariable("ANALITICO_MAPS_API_URL") ?? "https://maps.googleapis.com/";
 
         // Lat. y Long. default (Demo: Buenos Aires)
         internal const double bs_as_latitude = -34.6037;

@@ -124,7 +124,7 @@ namespace Analitico.Extensions
         {
             // Coordinates are interpolated with the current culture, so a culture that uses a
             // comma as the decimal separator would change the query text.
-            string url = $"https://maps.googleapis.com/maps/api/directions/json?origin={latitud_origen},{longitud_origen}&destination={latitud_destino},{longitud_destino}&key={AppConstants.google_maps_api_key}";
+            string url = $"{AppConstants.google_maps_api_url}maps/api/directions/json?origin={latitud_origen},{longitud_origen}&destination={latitud_destino},{longitud_destino}&key={AppConstants.google_maps_api_key}";
             using (var client = new System.Net.Http.HttpClient())
             {
                 var json = await client.GetStringAsync(url);

@@ -76,7 +76,21 @@ public sealed partial class Phone
     /// <summary>
     /// Waits until the app is idle or waits for the user to answer an alert.
     /// </summary>
-    public void Settle() => Ui.WaitIdle(() => Alert != null, () => Window.Page is Shell shell && shell.CurrentPage == null && CreateShellContent(shell), Timeout);
+    public void Settle() => Ui.WaitIdle(() => Alert != null, Render, Timeout);
+
+    /// <summary>
+    /// What the platform does once the app is idle: makes the Shell's current page, and attaches the
+    /// map views of the page on the screen. Tells whether it did anything.
+    /// </summary>
+    bool Render()
+    {
+        if (Window.Page is Shell shell && shell.CurrentPage == null)
+            return CreateShellContent(shell);
+        var maps = Page == null ? new() : Descendants(Page).OfType<Microsoft.Maui.Controls.Maps.Map>().Where(m => m.Handler == null).ToList();
+        foreach (var map in maps)
+            map.Handler = new Handler(context);
+        return maps.Count > 0;
+    }
 
     /// <summary>
     /// The page on the screen: the top of the Shell's stack, or the window's page.
@@ -87,7 +101,7 @@ public sealed partial class Phone
 
     /// <summary>
     /// A Shell's pages are made by the platform: the current one when the Shell is shown, and after
-    /// each navigation once the app is idle.
+    /// each navigation once the app is idle (Render).
     /// </summary>
     void WatchShell()
     {

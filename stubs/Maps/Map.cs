@@ -1,5 +1,6 @@
 // Stand-in for Microsoft.Maui.Controls.Maps (not served here) and for the map renderer behind it:
-// a plain view that keeps the pins, shapes, region and settings the app gives it, and draws nothing.
+// a plain view that keeps the pins, shapes, region and settings the app gives it, and draws nothing;
+// it is loaded when the platform gives it a handler.
 // Only the members that the app calls are here.
 using System.Collections.ObjectModel;
 using Microsoft.Maui.Maps;
@@ -97,5 +98,18 @@ namespace Microsoft.Maui.Controls.Maps
         public MapType MapType { get; set; }
 
         public void MoveToRegion(MapSpan mapSpan) => VisibleRegion = mapSpan;
+
+        /// <summary>
+        /// Raised once the platform's map view is attached (a handler is given to the map), as a
+        /// real map is loaded only after its page has been laid out.
+        /// </summary>
+        public new event EventHandler Loaded;
+
+        protected override void OnHandlerChanged()
+        {
+            base.OnHandlerChanged();
+            if (Handler != null)
+                Loaded?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

@@ -108,10 +108,11 @@ public class PagesTests
         }
 
         phone.Do("tap iSign");
+        Assert.Contains("web: https://people.attendance.example (loaded 2 times)", phone.Do("back"));
         phone.Do("visit https://people.attendance.example/page");
         Assert.Contains("web: https://people.attendance.example (loaded 1 times)", phone.Do("back"));
-        Assert.Contains("web: https://people.attendance.example (loaded 2 times)", phone.Do("back"));
-        Assert.Contains("web: https://people.attendance.example (loaded 3 times)", phone.Do("pull"));
+        Assert.Contains("web: https://people.attendance.example/page (loaded 1 times)", phone.Do("back"));
+        Assert.Contains("web: https://people.attendance.example/page (loaded 2 times)", phone.Do("pull"));
     }
 
     [Fact]

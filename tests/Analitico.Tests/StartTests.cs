@@ -97,3 +97,31 @@ public class StartTests
         Assert.Contains("InitLocalDB: 'Conecto Database'", System.IO.File.ReadAllText(file));
     }
 }
+
+/// <summary>
+/// The local database keeps one signed-in user and one company: duplicates are wiped.
+/// </summary>
+public class LocalDatabaseTests
+{
+    [Fact]
+    public void OneUserAndOneCompanyAreKeptAndDuplicatesAreWiped()
+    {
+        TestApp.Start();
+        var created = new DateTime(2026, 1, 1, 15, 0, 0);
+        TestApp.OnUi(() => DBInternal.SetUserAsync(new Models.Users { Id = 1, User = "uno", Created = created, Updated = created }));
+        TestApp.OnUi(() => DBInternal.SetUserAsync(new Models.Users { Id = 2, User = "dos", Created = created, Updated = created }));
+        var user = TestApp.OnUi(() => DBInternal.GetLoggedUserAsync());
+        Assert.Equal("dos", user.User);
+        Assert.Equal(created.AddHours(-3), user.Created);
+
+        TestApp.OnUi(() => App.GetLocalDB().InsertAsync(new Models.Users { Id = 3, User = "tres" }));
+        Assert.Null(TestApp.OnUi(() => DBInternal.GetLoggedUserAsync()));
+        Assert.Empty(TestApp.OnUi(() => App.GetLocalDB().Table<Models.Users>().ToListAsync()));
+
+        TestApp.OnUi(() => DBInternal.SetCompanyAsync(new Models.Companies { Id = 1, Company = "Una" }));
+        Assert.Equal("Una", TestApp.OnUi(() => DBInternal.GetCompanyAsync()).Company);
+        TestApp.OnUi(() => App.GetLocalDB().InsertAsync(new Models.Companies { Id = 2, Company = "Otra" }));
+        Assert.Null(TestApp.OnUi(() => DBInternal.GetCompanyAsync()));
+        Assert.Empty(TestApp.OnUi(() => App.GetLocalDB().Table<Models.Companies>().ToListAsync()));
+    }
+}

@@ -23,13 +23,24 @@ static class TestApp
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataHome);
         if (Environment.GetEnvironmentVariable("ANALITICO_EXTERNAL_DB") == null)
             Environment.SetEnvironmentVariable("ANALITICO_EXTERNAL_DB", "Host=127.0.0.1;Port=5432;Username=analitico;Password=analitico;Database=analitico");
+        Server = new Stubs.Server(ServerUrl, Environment.GetEnvironmentVariable("ANALITICO_EXTERNAL_DB"));
+        Environment.SetEnvironmentVariable("ANALITICO_API_URL", ServerUrl);
+        Environment.SetEnvironmentVariable("ANALITICO_MAPS_API_URL", ServerUrl);
     }
+
+    /// <summary>
+    /// The stand-in for the vendor's API and the directions service.
+    /// </summary>
+    public const string ServerUrl = "http://127.0.0.1:5081/";
+    public static readonly Stubs.Server Server;
 
     public static Phone Start(bool fresh = true)
     {
         if (fresh)
         {
             Sql(File.ReadAllText(Path.Combine(Root, "stubs", "db", "seed.sql")));
+            PlatformKey("IC_Desarrollo", "731904");
+            PlatformKey("IG_Desarrollo", "582036");
             string local = Path.Combine(DataHome, "Analitico", "analitico-ldb.db3");
             if (File.Exists(local))
             {
@@ -53,9 +64,19 @@ static class TestApp
         return phone;
     }
 
-    public static object Sql(string sql, params (string name, object value)[] parameters)
+    /// <summary>
+    /// Sets the support key in a platform database.
+    /// </summary>
+    public static void PlatformKey(string catalog, string key) =>
+        Sql("UPDATE usuarios SET password = @key WHERE cod_usuario = 'Soporte'", catalog, ("key", key));
+
+    public static object Sql(string sql, params (string name, object value)[] parameters) => Sql(sql, null, parameters);
+
+    public static object Sql(string sql, string database, params (string name, object value)[] parameters)
     {
-        using var connection = new NpgsqlConnection(Environment.GetEnvironmentVariable("ANALITICO_EXTERNAL_DB"));
+        var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("ANALITICO_EXTERNAL_DB"));
+        builder.Database = database ?? builder.Database;
+        using var connection = new NpgsqlConnection(builder.ConnectionString);
         connection.Open();
         using var command = new NpgsqlCommand(sql, connection);
         foreach (var (name, value) in parameters)

@@ -102,6 +102,7 @@ public partial class MapViewPage : ContentPage {
                         MaximumHeightRequest = 100,
                         MaximumWidthRequest = 250,
                     };
+                    (Content as Grid)?.Add(distanceLabel);
                 } else {
                     map.ShowRouteOnMapOffline(currentLocation.Latitude, currentLocation.Longitude, company.Latitude, company.Longitude);
                 }
