@@ -28,8 +28,8 @@ public sealed partial class Phone
         // A device has its local application data folder; the app's logs go there.
         Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify));
         DispatcherProvider.SetCurrent(Ui);
-        DependencyService.RegisterSingleton<IFontNamedSizeService>(new Services());
         var services = new Services();
+        DependencyService.RegisterSingleton<IFontNamedSizeService>(services);
         SetInternal(typeof(AppInfo), "SetCurrent", services);
         SetInternal(typeof(DeviceInfo), "SetCurrent", services);
         SetInternal(typeof(FileSystem), "SetCurrent", services);
