@@ -130,12 +130,17 @@ public sealed partial class Phone
             view.Handler ??= new Handler(context);
     }
 
-    public static IEnumerable<Element> Descendants(Element element)
+    /// <summary>
+    /// The views of an element; with visibleOnly, those of hidden views left out.
+    /// </summary>
+    public static IEnumerable<Element> Descendants(Element element, bool visibleOnly = false)
     {
         foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
         {
+            if (visibleOnly && child is VisualElement { IsVisible: false })
+                continue;
             yield return child;
-            foreach (var grandChild in Descendants(child))
+            foreach (var grandChild in Descendants(child, visibleOnly))
                 yield return grandChild;
         }
     }

@@ -107,20 +107,7 @@ public sealed partial class Phone
 
     static Entry EntryOf(Element element) => element as Entry ?? Descendants(element).OfType<Entry>().First();
 
-    /// <summary>
-    /// The visible views of an element, those of hidden views left out.
-    /// </summary>
-    public static IEnumerable<Element> Visible(Element element)
-    {
-        foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
-        {
-            if (child is VisualElement { IsVisible: false })
-                continue;
-            yield return child;
-            foreach (var grandChild in Visible(child))
-                yield return grandChild;
-        }
-    }
+    static IEnumerable<Element> Visible(Element element) => Descendants(element, visibleOnly: true);
 
     /// <summary>
     /// Taps the view with a tap gesture of so many taps that is named so, shows that text, or holds

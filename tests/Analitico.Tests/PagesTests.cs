@@ -26,7 +26,8 @@ public class PagesTests
         phone.Do("pull");
         Assert.NotEqual(DBNull.Value, TestApp.Sql("SELECT checked FROM employees WHERE \"user\" = 'admin'"));
 
-        Assert.Equal($"clipboard: {serial}", phone.Do("doubletap Serial:") is var _ ? phone.Do("clipboard") : null);
+        phone.Do("doubletap Serial:");
+        Assert.Equal($"clipboard: {serial}", phone.Do("clipboard"));
     }
 
     [Fact]
