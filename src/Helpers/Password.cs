@@ -51,6 +51,6 @@ namespace Analitico.Helpers
 
             return (true, "Clave valida");
         }
-        private static string invalidCharsPattern = $@"[^a-zA-Z0-9{Regex.Escape(specialCharacters)}\s]";
+        private static string invalidCharsPattern = $@"[^a-zA-Z0-9{Regex.Escape(specialCharacters).Replace("-", @"\-")}\s]";
     }
 }

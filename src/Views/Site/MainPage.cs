@@ -41,6 +41,9 @@ namespace Analitico.Views.Site
         /// </summary>
         private void StartKeysTimer()
         {
+            // un timer que quedo de antes se para, para no sumarle otro Tick
+            StopKeysTimer();
+
             // iniciar refresh android
             refreshKeysTimer ??= App.GetMain().Dispatcher.CreateTimer();
 
