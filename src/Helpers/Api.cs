@@ -15,8 +15,8 @@ using System.Threading.Tasks;
 namespace Analitico.Helpers
 {
     /// <summary>
-    /// Wraps one shared HttpClient whose default headers are rewritten before every request, so
-    /// concurrent calls on the same instance can overwrite each other's headers.
+    /// Gives every request its own HttpClient, with the master client's settings and one shared
+    /// handler, so calls running at once on the same instance never see each other's headers.
     /// </summary>
     public class Api
     {
@@ -24,6 +24,7 @@ namespace Analitico.Helpers
 
         readonly ApiConfig apiConfig;
         readonly HttpClient masterHttpClient;
+        readonly HttpMessageHandler httpHandler = new HttpClientHandler();
 
         #endregion
 
@@ -32,9 +33,9 @@ namespace Analitico.Helpers
         public Api(ApiConfig apiConfig)
         {
             this.apiConfig = apiConfig;
-            this.masterHttpClient = new HttpClient();
-            // The timeout applies to every request made through this client, including each retry
-            // attempt.
+            this.masterHttpClient = new HttpClient(this.httpHandler, false);
+            // The timeout, copied to each request's client, applies to every request, including
+            // each retry attempt.
             this.masterHttpClient.Timeout = TimeSpan.FromSeconds(this.apiConfig.timeOutInSeconds);
             this.masterHttpClient.BaseAddress = new Uri(this.apiConfig.apiServer, UriKind.Absolute);
         }
@@ -55,17 +56,11 @@ namespace Analitico.Helpers
         }
 
         /// <summary>
-        /// Removes every header the two client builders add, so values from a previous request
-        /// never leak into the next one.
+        /// A new client for one request, with no headers yet, so no values from another request
+        /// reach it.
         /// </summary>
-        private void CleanHttpClientHeaders()
-        {
-            this.masterHttpClient.DefaultRequestHeaders.Remove("Access_Token");
-            this.masterHttpClient.DefaultRequestHeaders.Remove("Refresh_Token");
-            this.masterHttpClient.DefaultRequestHeaders.Remove("TDC");
-            this.masterHttpClient.DefaultRequestHeaders.Remove("Product_Id");
-            this.masterHttpClient.DefaultRequestHeaders.Remove("Origin");
-        }
+        private HttpClient NewHttpClient() =>
+            new(this.httpHandler, false) { Timeout = this.masterHttpClient.Timeout, BaseAddress = this.masterHttpClient.BaseAddress };
 
         /// <summary>
         /// Expiry is computed from the Argentinian clock plus tokenTimeOutInMinutes, so it is fixed
@@ -88,15 +83,13 @@ namespace Analitico.Helpers
             // Refresh_Token depends on Access_Token, so the two must be produced in this order.
             string h_exc = Encription.XE(exc, h_tk);
 
-            // Stale headers are cleared before adding, because Add appends values instead of
-            // replacing them.
-            CleanHttpClientHeaders();
+            HttpClient httpClient = NewHttpClient();
 
-            this.masterHttpClient.DefaultRequestHeaders.Add("Access_Token", h_tk);
-            this.masterHttpClient.DefaultRequestHeaders.Add("Refresh_Token", h_exc);
-            this.masterHttpClient.DefaultRequestHeaders.Add("TDC", $"{(int)TDC}");
-            this.masterHttpClient.DefaultRequestHeaders.Add("Product_Id", $"{(int)this.apiConfig.PData}");
-            this.masterHttpClient.DefaultRequestHeaders.Add("Origin", "iCheck");            
+            httpClient.DefaultRequestHeaders.Add("Access_Token", h_tk);
+            httpClient.DefaultRequestHeaders.Add("Refresh_Token", h_exc);
+            httpClient.DefaultRequestHeaders.Add("TDC", $"{(int)TDC}");
+            httpClient.DefaultRequestHeaders.Add("Product_Id", $"{(int)this.apiConfig.PData}");
+            httpClient.DefaultRequestHeaders.Add("Origin", "iCheck");            
 
             if (headers != null)
             {
@@ -108,13 +101,13 @@ namespace Analitico.Helpers
                     {
                         // Caller headers replace any header of the same name, including the token
                         // headers above; entries with an empty key or value are skipped.
-                        this.masterHttpClient.DefaultRequestHeaders.Remove(key);
-                        this.masterHttpClient.DefaultRequestHeaders.Add(key, value);
+                        httpClient.DefaultRequestHeaders.Remove(key);
+                        httpClient.DefaultRequestHeaders.Add(key, value);
                     }
                 }
             }
 
-            return this.masterHttpClient;
+            return httpClient;
         }
 
         /// <summary>
@@ -122,10 +115,10 @@ namespace Analitico.Helpers
         /// </summary>
         private HttpClient GetHttpClient(Dictionary<string, string> headers)
         {
-            CleanHttpClientHeaders();
+            HttpClient httpClient = NewHttpClient();
 
-            this.masterHttpClient.DefaultRequestHeaders.Add("Product_Id", $"{(int)this.apiConfig.PData}");
-            this.masterHttpClient.DefaultRequestHeaders.Add("Origin", "iCheck");
+            httpClient.DefaultRequestHeaders.Add("Product_Id", $"{(int)this.apiConfig.PData}");
+            httpClient.DefaultRequestHeaders.Add("Origin", "iCheck");
 
             if (headers != null)
             {
@@ -135,12 +128,12 @@ namespace Analitico.Helpers
                     var value = header.Value;
                     if (!string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(value))
                     {
-                        this.masterHttpClient.DefaultRequestHeaders.Remove(key);
-                        this.masterHttpClient.DefaultRequestHeaders.Add(key, value);
+                        httpClient.DefaultRequestHeaders.Remove(key);
+                        httpClient.DefaultRequestHeaders.Add(key, value);
                     }
                 }
             }
-            return this.masterHttpClient;
+            return httpClient;
         }
 
         /// <summary>

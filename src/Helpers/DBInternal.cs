@@ -180,7 +180,7 @@ internal static class DBInternal
         Log.WriteLog("DeleteUsers: 'Eliminando Usuarios'");
         System.Collections.Generic.List<Users> lstUsers = await GetUsersAsync();
         // GetUsers returns an empty list rather than null, so an empty table falls through to the
-        // loop and returns from the end.
+        // loop and returns true from the end.
         if (lstUsers == null) { Log.WriteLog("DeleteUsers: 'No hay usuarios para eliminar'"); return true; }
 
         int qErrores = 0;
@@ -194,10 +194,10 @@ internal static class DBInternal
             qErrores += conf == 0 ? 1 : 0;
         }
 
-        // The result is true only when at least one delete affected no rows, and false when every
-        // row was removed.
-        bool ret = qErrores != 0;
-        if (ret) Log.WriteLog($"DeleteUsers: 'Hubo {qErrores} errores al eliminar'", true);
+        // The result is true when every row was removed, and false when at least one delete
+        // affected no rows.
+        bool ret = qErrores == 0;
+        if (!ret) Log.WriteLog($"DeleteUsers: 'Hubo {qErrores} errores al eliminar'", true);
 
         return ret;
     }
@@ -286,8 +286,8 @@ internal static class DBInternal
                 Log.WriteLog($"DeleteDeviceSerial: 'Elimino {conf} registros'");
                 qErrores += conf == 0 ? 1 : 0;
             }
-            bool ret = qErrores != 0;
-            if (ret) Log.WriteLog($"DeleteDeviceSerial: 'Hubo {qErrores} errores al eliminar'", true);
+            bool ret = qErrores == 0;
+            if (!ret) Log.WriteLog($"DeleteDeviceSerial: 'Hubo {qErrores} errores al eliminar'", true);
             return ret;
         }
         return true;
@@ -402,8 +402,8 @@ internal static class DBInternal
             qErrores += conf == 0 ? 1 : 0;
         }
 
-        bool ret = qErrores != 0;
-        if (ret) Log.WriteLog($"DeleteKeys: 'Hubo {qErrores} errores al eliminar'", true);
+        bool ret = qErrores == 0;
+        if (!ret) Log.WriteLog($"DeleteKeys: 'Hubo {qErrores} errores al eliminar'", true);
 
         return ret;
     }
@@ -520,8 +520,8 @@ internal static class DBInternal
         SQLiteAsyncConnection database = App.GetLocalDB();
         Log.WriteLog("DeleteCompanies: 'Eliminando Empresas'");
         var lstCompanies = await GetCompaniesAsync();
-        // This branch is not reached when GetCompanies returns an empty list, because the empty
-        // loop returns false.
+        // This branch is not reached when GetCompanies returns an empty list; the empty loop
+        // returns true as well.
         if(lstCompanies == null) { Log.WriteLog("DeleteCompanies: 'No hay empresas para eliminar'"); return true; }
         int qErrores = 0;
         foreach (Companies item in lstCompanies)
@@ -532,8 +532,8 @@ internal static class DBInternal
             qErrores += conf == 0 ? 1 : 0;
         }
 
-        bool ret = qErrores != 0;
-        if (ret) Log.WriteLog($"DeleteCompanies: 'Hubo {qErrores} errores al eliminar'", true);
+        bool ret = qErrores == 0;
+        if (!ret) Log.WriteLog($"DeleteCompanies: 'Hubo {qErrores} errores al eliminar'", true);
 
         return ret;
     }

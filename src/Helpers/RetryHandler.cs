@@ -111,10 +111,6 @@ namespace Analitico.Helpers
                 return;
             }
 
-            // Wait for certaion amount for time before retrying again. 
-            await Task.Delay(GetBackoff());
-            action?.Invoke();
-
             return;
 
         }

@@ -58,7 +58,7 @@ public class KeysAndMapsTests
 
         TestApp.OnUi(() => DBInternal.DeleteKeysAsync(Platforms.Apps, false));
         Assert.NotNull(TestApp.OnUi(() => DBInternal.GetKeyAsync(Platforms.Apps)));
-        TestApp.OnUi(() => DBInternal.DeleteKeysAsync(null, true));
+        Assert.True(TestApp.OnUi(() => DBInternal.DeleteKeysAsync(null, true)));
         Assert.Null(TestApp.OnUi(() => DBInternal.GetKeyAsync(Platforms.iCheck)));
     }
 
@@ -83,6 +83,17 @@ public class KeysAndMapsTests
         Assert.Equal("200 \"731904\"", Get(now.AddMinutes(30).ToString("yyyyMMddHHmmss")));
         Assert.Equal("401 \"Token vencido\"", Get(now.AddMinutes(-1).ToString("yyyyMMddHHmmss")));
         Assert.Equal("401 \"Token invalido\"", Get(now.AddMinutes(30).ToString("yyyyMMddHHmmss"), "12021"));
+    }
+
+    [Fact]
+    public void CallsRunningAtOnceOnOneApiEachSendTheirOwnSignedHeaders()
+    {
+        TestApp.Start();
+        var api = new Api(AppConstants.api_config(ProductData.iCheck));
+        var platforms = Enumerable.Range(0, 60).Select(i => i % 2 == 0 ? Platforms.iCheck : Platforms.iGestion).ToArray();
+        var calls = platforms.Select(platform => Task.Run(async () => (string)await api.GetGenericAsync(
+            DBPlatform.GetConnectionString(platform), TdcApi.String, DBQuery.Platform.GetKey(), null, CancellationToken.None, retryHandler: new RetryHandler(0, 0))));
+        Assert.Equal(platforms.Select(platform => platform == Platforms.iCheck ? "731904" : "582036"), Task.WhenAll(calls).Result);
     }
 
     [Fact]

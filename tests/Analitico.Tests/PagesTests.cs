@@ -31,7 +31,7 @@ public class PagesTests
     }
 
     [Fact]
-    public void ChangePasswordAlertsEachCheckThenUpdatesBothUsersAndGoesBack()
+    public void ChangePasswordAlertsEachCheckAndAFailedUpdateThenUpdatesBothUsersAndGoesBack()
     {
         var phone = TestApp.SignedIn();
         phone.Do("open Perfil");
@@ -53,6 +53,10 @@ public class PagesTests
         phone.Do("answer OK");
 
         phone.Do("type txtConfirm Nueva1!");
+        Assert.Contains("!! alert \"Error al cambiar la clave\": No se pudo actualizar la clave [OK]", TestApp.WithoutExternalDb(() => phone.Do("press Confirmar")));
+        Assert.Contains("== CambiarClave", phone.Do("answer OK"));
+        Assert.Equal("Admin1!", TestApp.Sql("SELECT password FROM employees WHERE \"user\" = 'admin'"));
+
         Assert.Contains("== Profile", phone.Do("press Confirmar"));
         Assert.Equal("Nueva1!", TestApp.Sql("SELECT password FROM employees WHERE \"user\" = 'admin'"));
         Assert.Equal("Nueva1!", TestApp.OnUi(() => DBInternal.GetLoggedUserAsync()).Password);

@@ -18,4 +18,12 @@ public class RulesTests
         Assert.Equal((false, "La Clave contiene caracteres invalidos"), Password.ValidatePassword("Abcd1!ñ"));
         Assert.Equal((true, "Clave valida"), Password.ValidatePassword("Abcd1! x"));
     }
+
+    [Fact]
+    public void RetryHandlerRunsAnActionThatSucceedsOnce()
+    {
+        int runs = 0;
+        new RetryHandler().ExecuteTask(() => { runs++; }).Wait();
+        Assert.Equal(1, runs);
+    }
 }

@@ -49,16 +49,7 @@ public class StartTests
         Assert.Contains("Serial Invalido", phone.Do("press Ingresar"));
         phone.Do("answer OK");
 
-        string connection = DBExternal.connectionString;
-        DBExternal.connectionString = "Host=127.0.0.1;Port=1;Username=none;Password=none;Database=none;Timeout=1";
-        try
-        {
-            Assert.Contains("No se pudo conectar con la api", phone.Do("press Ingresar"));
-        }
-        finally
-        {
-            DBExternal.connectionString = connection;
-        }
+        Assert.Contains("No se pudo conectar con la api", TestApp.WithoutExternalDb(() => phone.Do("press Ingresar")));
         Assert.Contains("button: Ingresar", phone.Do("answer OK"));
     }
 
@@ -99,12 +90,13 @@ public class StartTests
 }
 
 /// <summary>
-/// The local database keeps one signed-in user and one company: duplicates are wiped.
+/// The local database keeps one signed-in user, one company and one serial: duplicates are wiped,
+/// and a wipe that removes every row reports success.
 /// </summary>
 public class LocalDatabaseTests
 {
     [Fact]
-    public void OneUserAndOneCompanyAreKeptAndDuplicatesAreWiped()
+    public void OneUserAndOneCompanyAreKeptDuplicatesAreWipedAndWipesReportSuccess()
     {
         TestApp.Start();
         var created = new DateTime(2026, 1, 1, 15, 0, 0);
@@ -123,5 +115,13 @@ public class LocalDatabaseTests
         TestApp.OnUi(() => App.GetLocalDB().InsertAsync(new Models.Companies { Id = 2, Company = "Otra" }));
         Assert.Null(TestApp.OnUi(() => DBInternal.GetCompanyAsync()));
         Assert.Empty(TestApp.OnUi(() => App.GetLocalDB().Table<Models.Companies>().ToListAsync()));
+
+        TestApp.OnUi(() => DBInternal.SetUserAsync(new Models.Users { Id = 4, User = "cuatro" }));
+        Assert.True(TestApp.OnUi(() => DBInternal.DeleteUsersAsync()));
+        TestApp.OnUi(() => DBInternal.SetCompanyAsync(new Models.Companies { Id = 3, Company = "Tercera" }));
+        Assert.True(TestApp.OnUi(() => DBInternal.DeleteCompaniesAsync()));
+        TestApp.OnUi(() => App.GetLocalDB().InsertAllAsync(new[] { new Models.Serial { Id = 1 }, new Models.Serial { Id = 2 } }));
+        Assert.True(TestApp.OnUi(() => DBInternal.DeleteDeviceSerialAsync()));
+        Assert.Empty(TestApp.OnUi(() => App.GetLocalDB().Table<Models.Serial>().ToListAsync()));
     }
 }

@@ -85,6 +85,23 @@ static class TestApp
     }
 
     /// <summary>
+    /// Takes a step while the external database cannot be reached.
+    /// </summary>
+    public static string WithoutExternalDb(Func<string> step)
+    {
+        string connection = Helpers.DBExternal.connectionString;
+        Helpers.DBExternal.connectionString = "Host=127.0.0.1;Port=1;Username=none;Password=none;Database=none;Timeout=1";
+        try
+        {
+            return step();
+        }
+        finally
+        {
+            Helpers.DBExternal.connectionString = connection;
+        }
+    }
+
+    /// <summary>
     /// Runs an async method of the app on its UI thread and waits for its result.
     /// </summary>
     public static T OnUi<T>(Func<Task<T>> function) => Phone.Ui.Invoke(function).GetAwaiter().GetResult();

@@ -146,10 +146,19 @@ namespace Analitico.Views.Site.Popups
             Log.WriteLog($"Login: 'Al recuperar cambios de db externa: {(users != null ? users.Count : 0)} usuarios'");
 
             // aplicar cambios recuperados a db interna
+            bool applyChanges = false;
             if (users != null && users.Count == 1)
             {
-                var applyChanges = await Helpers.DBInternal.SetUserAsync(users.First(), null);
+                applyChanges = await Helpers.DBInternal.SetUserAsync(users.First(), null);
                 Log.WriteLog($"Login: 'Al updatear password en db interna: {applyChanges}'");
+            }
+
+            // si no se pudo actualizar, avisar y volver al formulario
+            if (!executeExternalUpdate || !applyChanges)
+            {
+                await DisplayAlert("Error al cambiar la clave", "No se pudo actualizar la clave", "OK");
+                await SetRender(false, this.render, this.content);
+                return;
             }
 
             // Devolverse a la página anterior...
