@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using Analitico.Constants;
 
 namespace Analitico.Extensions
 {
@@ -73,35 +74,35 @@ namespace Analitico.Extensions
 
         public static string ToAnsiString(this System.DateTime input)
         {
-            return input.ToString("yyyyMMdd HH:mm:ss");
+            return input.ToString(DateTimeConstants.ansiFormat);
         }
 
         public static string ToDisplayString(this System.DateTime input)
         {
-            return input.ToString("dd/MM/yyyy HH:mm:ss");
+            return input.ToString(DateTimeConstants.displayFormat);
         }
 
         public static string ToFileString(this System.DateTime input)
         {
-            return input.ToString("yyyyMMddHHmmss");
+            return input.ToString(DateTimeConstants.fileFormat);
         }
 
         public static string ToDatabaseString(this System.DateTime input)
         {
-            return input.ToString("yyyy-MM-ddTHH:mm:ss");
+            return input.ToString(DateTimeConstants.dbFormat);
         }
 
         public static string ToTokenString(this System.DateTime input)
         {
-            return input.ToString("yyyyMMddHHmmss");
+            return input.ToString(DateTimeConstants.tokenFormat);
         }
         public static string ToLogDirString(this System.DateTime input)
         {
-            return input.ToString("yyyyMMdd");
+            return input.ToString(DateTimeConstants.logDirFormat);
         }
         public static string ToLogFleString(this System.DateTime input)
         {
-            return input.ToString("yyyyMMddHH");
+            return input.ToString(DateTimeConstants.logFleFormat);
         }
     }
 }

@@ -1,3 +1,4 @@
+using Analitico.Constants;
 using Analitico.Extensions;
 using Analitico.Helpers;
 using Analitico.Models;
@@ -113,7 +114,7 @@ public partial class MapViewPage : ContentPage {
         } else if (company != null) {
             map.Center(1, centerRadius, company.Latitude, company.Longitude);
         } else {
-            map.Center(1, centerRadius, -34.6037, -58.3816);
+            map.Center(1, centerRadius, AppConstants.bs_as_latitude, AppConstants.bs_as_longitude);
         }
 
         // The spinner is hidden and the map shown only after pins and centring are done.

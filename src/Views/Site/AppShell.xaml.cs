@@ -26,7 +26,7 @@ public partial class AppShell : Shell
         var user = await GetUser();
 
         btnAdmin.IsVisible = user?.Type == UsersTypes.Admin ? true : false;
-        lblTitle.Text = "Analitico";
+        lblTitle.Text = AppConstants.appName;
         lblSubTitle.Text = Maui.GetAppVersion();
 
         // Inicia el timer para mantener sesión 
@@ -75,10 +75,9 @@ public partial class AppShell : Shell
         {
             refreshUserTimer = App.GetMain().Dispatcher.CreateTimer();
         }
-        const int minutes = 5;
         // The session is refreshed every 5 minutes, so with no errors a login check runs 12 times
         // an hour.
-        refreshUserTimer.Interval = TimeSpan.FromMinutes(minutes);
+        refreshUserTimer.Interval = TimeSpan.FromMinutes(AppConstants.app_user_timer_minutes);
         refreshUserTimer.Tick += (sender, e) => UserTimerAction();
         refreshUserTimer.Start();
     }

@@ -1,4 +1,5 @@
 using static Analitico.Helpers.Maui;
+using Analitico.Constants;
 using Analitico.Models;
 
 namespace Analitico.Views.Site
@@ -48,8 +49,7 @@ namespace Analitico.Views.Site
             refreshKeysTimer ??= App.GetMain().Dispatcher.CreateTimer();
 
             // agenda el timer para refrescar cada 10 minutos
-            int minutes = 10;
-            refreshKeysTimer.Interval = TimeSpan.FromMinutes(minutes);
+            refreshKeysTimer.Interval = TimeSpan.FromMinutes(AppConstants.app_keys_timer_minutes);
             refreshKeysTimer.Tick += async (sender, e) =>
             {
                 // volver a empezar después de refrescar las claves
