@@ -17,7 +17,7 @@ namespace Analitico.Constants
         /// </summary>
         internal const string tokenFormat = "yyyyMMddHHmmss";
         internal const string logDirFormat = "yyyyMMdd";
-        internal const string logFleFormat = "yyyyMMddHH";
+        internal const string logFileFormat = "yyyyMMddHH";
 
         ///<summary>
         ///Obtiene la hora y fecha actual en Argentina

@@ -44,7 +44,7 @@ namespace Analitico.Extensions
             return ToDatabaseString(input.Value);
         }
 
-        public static string ToTokenFormat(this System.DateTime? input)
+        public static string ToTokenString(this System.DateTime? input)
         {
             if (input == null)
             {
@@ -62,14 +62,14 @@ namespace Analitico.Extensions
 
             return ToLogDirString(input.Value);
         }
-        public static string ToLogFleString(this System.DateTime? input)
+        public static string ToLogFileString(this System.DateTime? input)
         {
             if (input == null)
             {
                 return string.Empty;
             }
 
-            return ToLogFleString(input.Value);
+            return ToLogFileString(input.Value);
         }
 
         public static string ToAnsiString(this System.DateTime input)
@@ -100,9 +100,9 @@ namespace Analitico.Extensions
         {
             return input.ToString(DateTimeConstants.logDirFormat);
         }
-        public static string ToLogFleString(this System.DateTime input)
+        public static string ToLogFileString(this System.DateTime input)
         {
-            return input.ToString(DateTimeConstants.logFleFormat);
+            return input.ToString(DateTimeConstants.logFileFormat);
         }
     }
 }

@@ -159,8 +159,8 @@ namespace Analitico.Extensions
                 // The duration sums the steps of every route, not only the first, and it reads
                 // Steps and Duration without the null checks used above. For example, steps of 120
                 // and 300 give 420.
-                int totaleDuration = response.Routes.SelectMany(r => r.Legs).SelectMany(leg => leg.Steps).Select(step => step.Duration.Value).ToArray().Sum();
-                return (locations, totaleDuration);
+                int totalDuration = response.Routes.SelectMany(r => r.Legs).SelectMany(leg => leg.Steps).Select(step => step.Duration.Value).ToArray().Sum();
+                return (locations, totalDuration);
             }
         }
 

@@ -76,17 +76,17 @@ namespace Analitico.Helpers
         /// </summary>
         private HttpClient GetGenericHttpClient(string connectionString, TdcApi TDC, string executingString, Dictionary<string, string> headers)
         {
-            string tk_timeout = GenerateTokenTimeout();
-            string tk = $"{tk_timeout}<#SPLIT-STREAM#>{connectionString}";
-            string exc = $"{executingString}<#SPLIT-STREAM#>{tk_timeout}";
-            string h_tk = Encription.XE(tk, $"{(int)TDC}{(int)this.apiConfig.PData}");
+            string tokenTimeout = GenerateTokenTimeout();
+            string tokenText = $"{tokenTimeout}<#SPLIT-STREAM#>{connectionString}";
+            string executionText = $"{executingString}<#SPLIT-STREAM#>{tokenTimeout}";
+            string accessToken = Encription.XE(tokenText, $"{(int)TDC}{(int)this.apiConfig.PData}");
             // Refresh_Token depends on Access_Token, so the two must be produced in this order.
-            string h_exc = Encription.XE(exc, h_tk);
+            string refreshToken = Encription.XE(executionText, accessToken);
 
             HttpClient httpClient = NewHttpClient();
 
-            httpClient.DefaultRequestHeaders.Add("Access_Token", h_tk);
-            httpClient.DefaultRequestHeaders.Add("Refresh_Token", h_exc);
+            httpClient.DefaultRequestHeaders.Add("Access_Token", accessToken);
+            httpClient.DefaultRequestHeaders.Add("Refresh_Token", refreshToken);
             httpClient.DefaultRequestHeaders.Add("TDC", $"{(int)TDC}");
             httpClient.DefaultRequestHeaders.Add("Product_Id", $"{(int)this.apiConfig.PData}");
             httpClient.DefaultRequestHeaders.Add("Origin", "iCheck");            

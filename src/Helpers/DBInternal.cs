@@ -109,8 +109,8 @@ internal static class DBInternal
         if (users.Count > 1)
         {
             Log.WriteLog("GetLoggedUser: 'Limpiando Usuario por multiples ingresos'", true);
-            var DeleteConf = await DeleteUsersAsync();
-            Log.WriteLog($"GetLoggedUser: 'Al limpiar Usuarios: {DeleteConf}'", true);
+            var deleteConf = await DeleteUsersAsync();
+            Log.WriteLog($"GetLoggedUser: 'Al limpiar Usuarios: {deleteConf}'", true);
             return null;
         }
 
@@ -454,22 +454,22 @@ internal static class DBInternal
     private static async Task<Companies> GetCompany()
     {
         // One saved company is the rule, in the same way as for users.
-        var lstCompanises = await GetCompaniesAsync();
-        if (lstCompanises == null || lstCompanises.Count == 0)
+        var lstCompanies = await GetCompaniesAsync();
+        if (lstCompanies == null || lstCompanies.Count == 0)
         {
             Log.WriteLog($"GetCompany: 'No hay empresa guardada'", true);
             return null;
         }
 
         // Duplicates are wiped, and null is returned so that a company has to be chosen again.
-        if (lstCompanises.Count > 1)
+        if (lstCompanies.Count > 1)
         {
             Log.WriteLog("GetCompany: 'Limpiando Empresa por multiples ingresos'", true);
-            var DeleteConf = await DeleteCompaniesAsync();
-            Log.WriteLog($"GetCompany: 'Al limpiar Empresas: {DeleteConf}'", true);
+            var deleteConf = await DeleteCompaniesAsync();
+            Log.WriteLog($"GetCompany: 'Al limpiar Empresas: {deleteConf}'", true);
             return null;
         }
-        var company = lstCompanises.First();
+        var company = lstCompanies.First();
         Log.WriteLog($"GetCompany: 'Tiene una empresa guardada: \"{company.Company}\"'", true);
         return company;
     }

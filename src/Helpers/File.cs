@@ -8,9 +8,9 @@ namespace Analitico.Helpers
 {
     internal static class File
     {
-        public static bool SaveFile(string data, string folder, string file, bool appends, out string fleNme, Environment.SpecialFolder FDR = Environment.SpecialFolder.LocalApplicationData)
+        public static bool SaveFile(string data, string folder, string file, bool appends, out string filePath, Environment.SpecialFolder specialFolder = Environment.SpecialFolder.LocalApplicationData)
         {
-            var _storedPath = Environment.GetFolderPath(FDR);
+            var _storedPath = Environment.GetFolderPath(specialFolder);
             if (folder.Length > 0)
             {
                 _storedPath = Path.Combine(_storedPath, folder);
@@ -21,19 +21,19 @@ namespace Analitico.Helpers
                 Directory.CreateDirectory(_storedPath);
             }
 
-            var fullFliNme = Path.Combine(_storedPath, file);
+            var fullFileName = Path.Combine(_storedPath, file);
 
-            using (StreamWriter x = new StreamWriter(fullFliNme, appends))
+            using (StreamWriter writer = new StreamWriter(fullFileName, appends))
             {
-                x.WriteLine(data);
+                writer.WriteLine(data);
             }
-            fleNme = fullFliNme;
-            return System.IO.File.Exists(fullFliNme);
+            filePath = fullFileName;
+            return System.IO.File.Exists(fullFileName);
         }
-        public static bool DeleteFile(string folder, string file, Environment.SpecialFolder FDR = Environment.SpecialFolder.LocalApplicationData)
+        public static bool DeleteFile(string folder, string file, Environment.SpecialFolder specialFolder = Environment.SpecialFolder.LocalApplicationData)
         {
 
-            var _storedPath = Environment.GetFolderPath(FDR);
+            var _storedPath = Environment.GetFolderPath(specialFolder);
             if (folder.Length > 0)
             {
                 _storedPath = Path.Combine(_storedPath, folder);
@@ -44,17 +44,17 @@ namespace Analitico.Helpers
                 Directory.CreateDirectory(_storedPath);
             }
 
-            var fullFliNme = Path.Combine(_storedPath, file);
-            if (System.IO.File.Exists(fullFliNme))
+            var fullFileName = Path.Combine(_storedPath, file);
+            if (System.IO.File.Exists(fullFileName))
             {
-                System.IO.File.Delete(fullFliNme);
+                System.IO.File.Delete(fullFileName);
             }
-            return System.IO.File.Exists(fullFliNme) == false;
+            return System.IO.File.Exists(fullFileName) == false;
         }
 
-        public static List<FileInfo> GetFiles(string folder, string ext, bool allDirs, long qDias, bool anteriores, Environment.SpecialFolder FDR = Environment.SpecialFolder.LocalApplicationData)
+        public static List<FileInfo> GetFiles(string folder, string ext, bool allDirs, long qDias, bool anteriores, Environment.SpecialFolder specialFolder = Environment.SpecialFolder.LocalApplicationData)
         {
-            var _storedPath = Environment.GetFolderPath(FDR);
+            var _storedPath = Environment.GetFolderPath(specialFolder);
             if (folder.Length > 0)
             {
                 _storedPath = Path.Combine(_storedPath, folder);
@@ -88,21 +88,21 @@ namespace Analitico.Helpers
             return files.Where(file => file.LastAccessTime > new DateTime(DateTimeConstants.currentArgentinianDateTime().AddDays(-qDias).Year, DateTimeConstants.currentArgentinianDateTime().AddDays(-qDias).Month, DateTimeConstants.currentArgentinianDateTime().AddDays(-qDias).Day, 0, 0, 0)).OrderBy(file => file.Name).ToList();
         }
 
-        public static string ReadFile(string Rta)
+        public static string ReadFile(string path)
         {
-            string t;
-            if (System.IO.File.Exists(Rta))
+            string text;
+            if (System.IO.File.Exists(path))
             {
-                using (StreamReader x = new StreamReader(Rta))
+                using (StreamReader reader = new StreamReader(path))
                 {
-                    t = x.ReadToEnd();
+                    text = reader.ReadToEnd();
                 }
             }
             else
             {
                 return string.Empty;
             }
-            return t;
+            return text;
         }
 
 

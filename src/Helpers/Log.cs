@@ -23,7 +23,7 @@ namespace Analitico.Helpers
                 }
 
                 string directory = logDir + Extensions.DateTime.ToLogDirString(DateTimeConstants.currentArgentinianDateTime());
-                string file = logPrefix + Extensions.DateTime.ToLogFleString(DateTimeConstants.currentArgentinianDateTime()) + $".{logExtension}";
+                string file = logPrefix + Extensions.DateTime.ToLogFileString(DateTimeConstants.currentArgentinianDateTime()) + $".{logExtension}";
                 _ = File.SaveFile(text, directory, file, true, out _, Environment.SpecialFolder.LocalApplicationData);
             }
             catch (Exception)

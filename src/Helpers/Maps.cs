@@ -56,11 +56,11 @@ namespace Analitico.Helpers
 
         internal static double GetDistanceInMeters(double latitud_origen, double longitud_origen, double latitud_destino, double longitud_destino)
         {
-            Location min = new Location(latitud_origen, longitud_origen);
-            Location max = new Location(latitud_destino, longitud_destino);
+            Location origin = new Location(latitud_origen, longitud_origen);
+            Location destination = new Location(latitud_destino, longitud_destino);
             double distance = Location.CalculateDistance(
-                min,
-                max,
+                origin,
+                destination,
                 DistanceUnits.Kilometers);
             return (distance * 1000);
         }

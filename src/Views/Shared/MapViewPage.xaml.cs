@@ -90,7 +90,7 @@ public partial class MapViewPage : ContentPage {
                     int timeOfTrip = routes.Item2;
                     map.ShowRouteOnMap(routes.Item1);
 
-                    Label distanceLabel = new() {
+                    Label timeOfTripLabel = new() {
                         Text = $"El viaje durara aproximadamente {timeOfTrip} segundos",
                         TextColor = Colors.Black,
                         BackgroundColor = Colors.Transparent,
@@ -103,7 +103,7 @@ public partial class MapViewPage : ContentPage {
                         MaximumHeightRequest = 100,
                         MaximumWidthRequest = 250,
                     };
-                    (Content as Grid)?.Add(distanceLabel);
+                    (Content as Grid)?.Add(timeOfTripLabel);
                 } else {
                     map.ShowRouteOnMapOffline(currentLocation.Latitude, currentLocation.Longitude, company.Latitude, company.Longitude);
                 }

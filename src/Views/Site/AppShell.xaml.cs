@@ -226,8 +226,8 @@ public partial class AppShell : Shell
     {
         Log.WriteLog("LogoutRemote: 'Iniciando proceso'", true);
         var formattedTimestampDateTime = DateTimeConstants.currentArgentinianDateTime();
-        var rowsLoged = await DBExternal.ExecuteCommand(DBQuery.External.Logout(id));
-        Log.WriteLog($"{nameof(LogoutRemote)}: 'Al desloguear en external db: {rowsLoged}'");
+        var loggedOut = await DBExternal.ExecuteCommand(DBQuery.External.Logout(id));
+        Log.WriteLog($"{nameof(LogoutRemote)}: 'Al desloguear en external db: {loggedOut}'");
     }
 
     /// <summary>

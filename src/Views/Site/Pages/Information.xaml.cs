@@ -36,7 +36,7 @@ public partial class Information : ContentPage {
     private void SetupUserData() {
         if (company != null) {
             lblEmpresa.Value = company.Company;
-            LblCUIT.Value = company.Identification;
+            lblCUIT.Value = company.Identification;
             lblMail.Value = company.Mail;
             lblDireccion.Value = company.Address;
             lblTelefono.Value = company.Phone;
