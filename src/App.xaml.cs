@@ -61,7 +61,7 @@ public partial class App : Application
 	/// Instancia de la db local que guarda solo info del dispositivo (push tokens, etc.).
 	/// </summary>
 	private SQLiteAsyncConnection localDatabase;
-	internal static SQLiteAsyncConnection GetLocalDB() => (App.GetMain()).localDatabase;
+	internal static SQLiteAsyncConnection GetLocalDB() => App.GetMain().localDatabase;
 
 	/// <summary>
 	/// Inicializamos la base de datos local de android

@@ -178,7 +178,7 @@ internal static class DBInternal
     {
         SQLiteAsyncConnection database = App.GetLocalDB();
         Log.WriteLog("DeleteUsers: 'Eliminando Usuarios'");
-        System.Collections.Generic.List<Users> lstUsers = await GetUsersAsync();
+        List<Users> lstUsers = await GetUsersAsync();
         // GetUsers returns an empty list rather than null, so an empty table falls through to the
         // loop and returns true from the end.
         if (lstUsers == null) { Log.WriteLog("DeleteUsers: 'No hay usuarios para eliminar'"); return true; }
@@ -224,7 +224,7 @@ internal static class DBInternal
     {
         SQLiteAsyncConnection database = App.GetLocalDB();
         Log.WriteLog("GetDeviceSerial: 'Buscando Serial'");
-        System.Collections.Generic.List<Serial> lstSerialNumber = await database.Table<Serial>().ToListAsync();
+        List<Serial> lstSerialNumber = await database.Table<Serial>().ToListAsync();
         Log.WriteLog($"GetDeviceSerial: 'Trajo {lstSerialNumber.Count} Seriales'");
         if (lstSerialNumber.Count == 1)
         {

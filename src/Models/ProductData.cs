@@ -7,9 +7,6 @@ namespace Analitico.Models
         iCheck = 2020,
         iCounter = 3300,
         iSign = 4000,
-        /// <summary>
-        /// The unary plus has no effect, so the value is 5005.
-        /// </summary>
-        iAPI = +5005,
+        iAPI = 5005,
     }
 }

@@ -42,7 +42,7 @@ public partial class MapViewPage : ContentPage {
         base.OnAppearing();
         // The company is fetched only when the page shows it; otherwise it stays null, which the
         // centring logic below treats as absent.
-        company = showEmpresa ? await Site.AppShell.GetEmpresa(false) : null;
+        company = showEmpresa ? await AppShell.GetEmpresa(false) : null;
 
         await map.SetupMap();
 
@@ -86,9 +86,9 @@ public partial class MapViewPage : ContentPage {
                 var routes = await map.GetOnlineRoutePaths(currentLocation.Latitude, currentLocation.Longitude, company.Latitude, company.Longitude);
                 // An empty or null route list falls back to drawing the offline route between the
                 // two points.
-                if (routes.Item1 != null && routes.Item1.Count() > 0) {
-                    int timeOfTrip = routes.Item2;
-                    map.ShowRouteOnMap(routes.Item1);
+                if (routes.locations != null && routes.locations.Count() > 0) {
+                    int timeOfTrip = routes.duration;
+                    map.ShowRouteOnMap(routes.locations);
 
                     Label timeOfTripLabel = new() {
                         Text = $"El viaje durara aproximadamente {timeOfTrip} segundos",

@@ -25,7 +25,7 @@ public partial class AppShell : Shell
         base.OnAppearing();
         var user = await GetUser();
 
-        btnAdmin.IsVisible = user?.Type == UsersTypes.Admin ? true : false;
+        btnAdmin.IsVisible = user?.Type == UsersTypes.Admin;
         lblTitle.Text = AppConstants.appName;
         lblSubTitle.Text = Maui.GetAppVersion();
 
@@ -225,7 +225,6 @@ public partial class AppShell : Shell
     private async Task LogoutRemote(int id)
     {
         Log.WriteLog("LogoutRemote: 'Iniciando proceso'", true);
-        var formattedTimestampDateTime = DateTimeConstants.currentArgentinianDateTime();
         var loggedOut = await DBExternal.ExecuteCommand(DBQuery.External.Logout(id));
         Log.WriteLog($"{nameof(LogoutRemote)}: 'Al desloguear en external db: {loggedOut}'");
     }

@@ -1,4 +1,3 @@
-using Analitico.Constants;
 using Analitico.Helpers;
 using static Analitico.Helpers.Maui;
 
@@ -134,8 +133,6 @@ namespace Analitico.Views.Site.Popups
 
             // activar render
             await SetRender(true, this.render, this.content);
-
-            DateTimeConstants.currentArgentinianDateTime();
 
             // actualizar password en el back-end
             bool executeExternalUpdate = await Helpers.DBExternal.ExecuteCommand(DBQuery.External.UpdatePassword(user.Id, txtNew.Text), null);
